@@ -1,0 +1,474 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+namespace SerialCompanion
+{
+    /// <summary>
+    /// Writes serial text into a RichTextBox, turning ESC sequences into font and colour changes on
+    /// the selection, wrapping lines at a width measured from the font, and trimming old lines once
+    /// the buffer limit is passed.
+    /// </summary>
+    public class ConsoleHelper
+    {
+        public ConsoleHelper(RichTextBox textBox)
+        {
+            this.m_textBox = textBox;
+            // Kept as a clone so every bold/italic change rebuilds from the same family and size
+            // and only the style bits vary.
+            this.templateFont = (Font) textBox.Font.Clone();
+            SetupConsole();
+        }
+
+        private RichTextBox m_textBox;
+
+        /// <summary>
+        /// Collects the characters after ESC until a handler accepts them. It is emptied only once
+        /// a sequence is handled or reaches 20 characters.
+        /// </summary>
+        private string consoleSequence = "";
+        private bool consoleEscape = false;
+        private int consoleDEC = 0;
+        private int consoleSCO = 0;
+
+        public bool CanStick = false;
+
+        /// <summary>
+        /// Once the text plus new lines would pass this count, this many lines are cut from the
+        /// front before appending.
+        /// </summary>
+        private int linesBufferSize = 300;
+
+        private SizeF letterSize;
+        private Point scrollPos;
+        private Font templateFont;
+        private Font consoleFont;
+
+        private ConsoleColorProfile consoleColorProfile = new ConsoleColorProfile();
+
+        const int WM_USER = 0x400;
+        const int EM_GETSCROLLPOS = WM_USER + 0xDD;
+        const int EM_SETSCROLLPOS = WM_USER + 0xDE;
+
+        [DllImport("user32.dll")]
+        static extern int SendMessage(IntPtr hWnd, int msg, int wParam, ref Point lParam);
+
+        /// <summary>
+        /// Clears escape state and resets the style to regular. Also called from the constructor.
+        /// </summary>
+        public void SetupConsole()
+        {
+            this.consoleEscape = false;
+            this.consoleSequence = "";
+            this.consoleDEC = 0;
+            this.consoleSCO = 0;
+
+            this.consoleFont = new Font(templateFont, FontStyle.Regular);
+            Graphics g = m_textBox.CreateGraphics();
+            // Width of one glyph, which GetCharsPerLine scales to find the wrap width.
+            this.letterSize = g.MeasureString("{", consoleFont);
+
+            // Wrapping is done by InternalWriteConsole, so the control must not wrap again.
+            this.m_textBox.WordWrap = false;
+            this.m_textBox.HideSelection = false;
+        }
+
+        private bool ProcessEscapeSeq_CursorControls()
+        {
+            return false; //No valid cursor control code found.
+        }
+
+        private void SetBold(bool bBold)
+        {
+            if (bBold)
+            {
+                consoleFont = new Font(templateFont, consoleFont.Style | FontStyle.Bold);
+            }
+            else
+            {
+                consoleFont = new Font(templateFont, consoleFont.Style & ~FontStyle.Bold);
+            }
+            m_textBox.SelectionFont = consoleFont;
+        }
+
+        private void SetItalic(bool bItalic)
+        {
+            if (bItalic)
+            {
+                consoleFont = new Font(templateFont, consoleFont.Style | FontStyle.Italic);
+            }
+            else
+            {
+                consoleFont = new Font(templateFont, consoleFont.Style & ~FontStyle.Italic);
+            }
+            m_textBox.SelectionFont = consoleFont;
+        }
+
+        private void SetColor(int code)
+        {
+            bool bFGColor =
+                (code >= 30 && code <= 37) ||
+                (code >= 90 && code <= 97);
+
+            bool bBGColor =
+                (code >= 40 && code <= 47) ||
+                (code >= 100 && code <= 107);
+
+            if (bFGColor == bBGColor)
+            {
+                throw new ArgumentOutOfRangeException("Color code out of range.");
+            }
+            else if (bFGColor)
+            {
+                m_textBox.SelectionColor = consoleColorProfile.FromCode(code);
+            }
+            else if (bBGColor)
+            {
+                m_textBox.SelectionBackColor = consoleColorProfile.FromCode(code);
+            }
+        }
+
+        private bool ProcessEscapeSeq_Graphics()
+        {
+            // Only CSI sequences ending in 'm' count. Anything else stays unhandled and keeps
+            // gathering characters.
+            if (!consoleSequence.StartsWith("[")) { return false; }
+            if (!consoleSequence.EndsWith("m")) { return false; }
+
+            // Empty fields count as 0, so "[m" and "[;31m" start with code 0. A non-numeric field
+            // makes int.Parse throw.
+            int[] codes = Array.ConvertAll(
+                consoleSequence.Substring(1, consoleSequence.Length - 2).Split(';'),
+                s => s.Length == 0 ? 0 : int.Parse(s));
+
+            int code = codes[0];
+
+            bool bFGColor =
+                (code >= 30 && code <= 37) ||
+                (code >= 90 && code <= 97);
+
+            bool bBGColor =
+                (code >= 40 && code <= 47) ||
+                (code >= 100 && code <= 107);
+
+            // When the first code is a colour, only that code is applied and any later parameters
+            // are ignored.
+            if (bFGColor | bBGColor)
+            {
+                SetColor(code);
+                return true;
+            }
+
+            switch (codes[0])
+            {
+                case 0:
+                    SetBold(false);
+                    SetItalic(false);
+                    SetColor(37); //Light Gray
+                    SetColor(40); //Black
+                    return true;
+
+                // With bold, the codes after it must all be colour codes. Anything else, such as
+                // 0, makes SetColor throw.
+                case 1:
+                    SetBold(true);
+
+                    for (int i = 1; i < codes.Length; ++i)
+                    {
+                        SetColor(codes[i]);
+                    }
+
+                    return true;
+
+                case 22:
+                    SetBold(false);
+                    return true;
+
+                // Code 2 moves each following code below 90 into the bright range, e.g. "[2;31m"
+                // applies 91, bright red. Bold is not changed.
+                case 2:
+                    for (int i = 1; i < codes.Length; ++i)
+                    {
+                        SetColor(codes[i] < 90 ? codes[i] + 60 : codes[i]);
+                    }
+
+                    return true;
+
+                case 3:
+                    SetItalic(true);
+                    return true;
+
+                case 23:
+                    SetItalic(false);
+                    return true;
+
+                default: 
+                    return false;
+            }
+        }
+
+        private bool TryProcessEscapeSequence()
+        {
+            // A sequence of 20 or more characters is dropped as handled, so a sequence that never
+            // matches cannot grow without limit.
+            if (this.consoleSequence.Length >= 20)
+            {
+                return true;
+            }
+
+            if (ProcessEscapeSeq_CursorControls()) { return true; }
+            if (ProcessEscapeSeq_Graphics()) { return true; }
+
+            return false;
+        }
+
+        private void ProcessEscapeSequence()
+        {
+            if (TryProcessEscapeSequence())
+            {
+                this.consoleSequence = "";
+                this.consoleEscape = false;
+            }
+        }
+
+        /// <summary>
+        /// Counts characters from index 0 that share the first character's pixel Y. It makes one
+        /// control call per character, so it costs time in proportion to the line length.
+        /// </summary>
+        public int GetFirstLineSize()
+        {
+            int size = 0;
+            int line = m_textBox.GetPositionFromCharIndex(0).Y;
+            while (size < this.m_textBox.Text.Length)
+            {
+                if (m_textBox.GetPositionFromCharIndex(size).Y != line)
+                {
+                    break;
+                }
+
+                ++size;
+            }
+
+            return size;
+        }
+
+        /// <summary>
+        /// Finds the line height as the Y gap to the first character of the next line, then divides
+        /// the span to the last character by it. For example, a 13 px gap and a 390 px span give
+        /// 30.
+        /// </summary>
+        public int GetLineCount()
+        {
+            int positions0 = m_textBox.GetPositionFromCharIndex(0).Y;
+            int firstpos = GetFirstLineSize();
+            if (GetFirstLineSize() == 0)
+            {
+                return 0;
+            }
+            int positionsOverhead = m_textBox.GetPositionFromCharIndex(firstpos).Y - positions0;
+            if (positionsOverhead == 0)
+                return 1;
+            return (m_textBox.GetPositionFromCharIndex(m_textBox.Text.Length - 1).Y - positions0) / 
+                (positionsOverhead);
+        }
+
+        public Point GetScrollPosition()
+        {
+            Point scrollPos = new Point();
+            SendMessage(m_textBox.Handle, EM_GETSCROLLPOS, 0, ref scrollPos);
+            return scrollPos;
+        }
+
+        /// <summary>
+        /// Scroll offset that puts the last line at the bottom of the view: text height minus
+        /// client height plus the Y of line 1, which stands for one line height.
+        /// </summary>
+        private int DetermineVMax()
+        {
+            int firstLine = m_textBox.GetPositionFromCharIndex(0).Y;
+            int lastLine = m_textBox.GetPositionFromCharIndex(m_textBox.TextLength).Y;
+            int secondLineIndex = m_textBox.GetFirstCharIndexFromLine(1);
+            int secondLine = m_textBox.GetPositionFromCharIndex(secondLineIndex).Y;
+            int overall = Math.Abs(firstLine - lastLine);
+            int windowsize = m_textBox.ClientSize.Height;
+            
+            return overall - windowsize + secondLine;
+        }
+
+        public void OnScroll(object sender, ScrollEventArgs e)
+        {
+            // If sticking is on, any position within 1% of the scrollbar maximum snaps to the true
+            // bottom, so the view keeps following new output.
+            if (CanStick && (e.NewValue >= ((VScrollBar)sender).Maximum * 0.99))
+            {
+                this.scrollPos.Y = DetermineVMax();
+            }
+            else
+            {
+               this.scrollPos.Y = e.NewValue;
+            }
+
+            SetScrollPosition(this.scrollPos);
+        }
+
+        public void SetScrollPosition(Point pt)
+        {
+             SendMessage(m_textBox.Handle, EM_SETSCROLLPOS, 0, ref pt);
+        }
+
+        /// <summary>
+        /// Assigning Text resets the scroll position, so it is saved before and restored after.
+        /// Setting Text this way also drops all formatting.
+        /// </summary>
+        public void RemoveFirstLine()
+        {
+            Point scrollPos = new Point();
+            SendMessage(m_textBox.Handle, EM_GETSCROLLPOS, 0, ref scrollPos);
+            m_textBox.Text = m_textBox.Text.Substring(GetFirstLineSize());
+            SendMessage(m_textBox.Handle, EM_SETSCROLLPOS, 0, ref scrollPos);
+        }
+
+        private int GetCharsPerLine()
+        {
+            // Assumes an average glyph is about 0.6 of the width of "{". The result is rounded
+            // down to a multiple of 4; e.g. width 500 / 5 = 100, which stays 100.
+            return (m_textBox.ClientSize.Width / ((int)Math.Ceiling(letterSize.Width * 0.6))) & ~3;
+        }
+
+        private int GetSizeLeftInLastLine()
+        {
+            if (m_textBox.Lines.Length == 0)
+            {
+                return 0;
+            }
+
+            return GetCharsPerLine() - m_textBox.Lines[m_textBox.Lines.Length - 1].Length;
+        }
+
+        private void InternalWriteConsole(string message)
+        {
+            if (message.Length == 0)
+            {
+                return;
+            }
+
+            // CR-LF is made a single break so that a split on '\n' does not leave stray '\r' in
+            // the lines.
+            message = message.Replace("\r\n", "\n");
+
+            List<string> traversed = new List<string>();
+
+            foreach (string line in message.Split('\n'))
+            {
+                string line_rw = line;
+
+                if (line_rw.Length == 0)
+                {
+                    traversed.Add("");
+                    continue;
+                }
+
+                // Cuts a long line into pieces of exactly the wrap width. The width is read again
+                // on every loop, so it follows the current client size.
+                while (line_rw.Length > GetCharsPerLine())
+                {
+                    traversed.Add(line_rw.Substring(0, GetCharsPerLine()));
+                    line_rw = line_rw.Substring(GetCharsPerLine());
+                }
+
+                if (line_rw.Length > 0)
+                {
+                    traversed.Add(line_rw);
+                }
+            }
+
+            int addedLines = m_textBox.Lines.Length;
+            this.m_textBox.Suspend();
+            this.m_textBox.SuspendLayout();
+
+            // The break search starts at -1 so that after linesBufferSize steps removeUpTo sits on
+            // that many breaks. If there are fewer breaks, IndexOf gives -1, the search restarts,
+            // and the cut point comes out wrong.
+            if (addedLines + traversed.Count > this.linesBufferSize)
+            {
+                int removeUpTo = -1;
+                string txt = m_textBox.Text;
+
+                for (int i = 0; i < this.linesBufferSize; ++i)
+                {
+                    removeUpTo = txt.IndexOf('\n', removeUpTo + 1);
+                }
+                ++removeUpTo;
+
+                m_textBox.Select(0, removeUpTo);
+                m_textBox.SelectedText = "";
+            }
+
+            m_textBox.Select(m_textBox.Text.Length, 0);
+
+            // Text goes in through the selection so it takes the colour and font that were last
+            // set there. There is no newline before it, so it joins the current last line.
+            m_textBox.SelectedText = string.Join("\n", traversed.ToArray());
+
+            this.m_textBox.Resume();
+            this.m_textBox.ResumeLayout();
+        }
+
+        /// <summary>
+        /// Writes text up to each ESC, then feeds the characters after that ESC one at a time until
+        /// a sequence is handled. An unfinished sequence at the end of a chunk is kept in
+        /// consoleSequence. The next chunk does not continue it; it adds to it at its own next ESC.
+        /// </summary>
+        public void WriteConsole(string message)
+        {
+            int prevPos = 0; 
+            int curPos = 0;
+
+            while (curPos <= message.Length)
+            {
+                var didx = message.IndexOf((char)0x1b, prevPos);
+                if (didx == -1)
+                {
+                    curPos = message.Length;
+                }
+                else
+                {
+                    curPos = didx;
+                }
+
+                if (curPos - prevPos != 0)
+                {
+                    InternalWriteConsole(message.Substring(prevPos, curPos - prevPos));
+                }
+
+                // Steps past the ESC. If the ESC was the last character, the loop stops with
+                // nothing buffered.
+                ++curPos;
+
+                if (curPos >= message.Length)
+                {
+                    break;
+                }
+
+                prevPos = curPos;
+                this.consoleEscape = true;
+
+                do
+                {
+                    this.consoleSequence += message[curPos];
+                    ProcessEscapeSequence();
+
+                    ++curPos;
+                } while (curPos < message.Length && this.consoleSequence.Length != 0);
+
+                prevPos = curPos;
+            }
+        }
+
+        public void OnKey(KeyEventArgs e)
+        {
+        }
+    }
+}

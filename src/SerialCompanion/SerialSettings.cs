@@ -1,0 +1,72 @@
+using System;
+using System.IO.Ports;
+
+namespace SerialCompanion
+{
+    /// <summary>
+    /// Full connection settings; ReadConf and WriteConf map them to "Serial|..." keys in a
+    /// ConfFile.
+    /// </summary>
+    public class SerialSettings
+    {
+        public enum ClientMode : int
+        {
+            /// <summary>
+            /// The numeric values matter if the mode is stored or compared as an integer.
+            /// </summary>
+            COM = 0x00,
+            IP  = 0x01
+        }
+
+        public ClientMode              clientMode;
+
+        public SerialCOMSettings comSettings;
+        public SerialIPSettings        ipSettings;
+
+        public SerialSettings()
+        {
+            comSettings = new SerialCOMSettings();
+            ipSettings  = new SerialIPSettings();
+        }
+
+        public void ReadConf( ConfFile conf )
+        {
+            // Each GetProperty takes the field by ref, so a key missing from the file presumably
+            // leaves the current or default value unchanged.
+            conf.GetProperty<ClientMode>("Serial|mode",                          ref clientMode);
+
+            conf.GetProperty<string>( "Serial|IP|address", ref ipSettings.ipAddress);
+            conf.GetProperty<ushort>( "Serial|IP|port", ref ipSettings.port);
+
+            conf.GetProperty<string>( "Serial|COM|port", ref comSettings.comPort);
+            conf.GetProperty<int>( "Serial|COM|baud", ref comSettings.baud);
+
+            conf.GetProperty<SerialProtocolSettings.DataSize>( "Serial|COM|Protocol|dataBits", ref comSettings.protocolSettings.m_dataBits);
+            conf.GetProperty<StopBits>( "Serial|COM|Protocol|stopBits", ref comSettings.protocolSettings.m_stopBits);
+            conf.GetProperty<Parity>("Serial|COM|Protocol|parity",               ref comSettings.protocolSettings.m_parity);
+
+            conf.GetProperty< Handshake > ( "Serial|COM|Protocol|handshake", ref comSettings.protocolSettings.m_handshake );
+        }
+
+        public void WriteConf( ConfFile conf )
+        {
+            // Enums are passed as Enum so the enum overload of SetProperty is chosen instead of an
+            // integer one.
+            conf.SetProperty("Serial|mode", ( Enum )clientMode);
+
+            conf.SetProperty("Serial|IP|address",                         ipSettings.ipAddress);
+            // The port is widened to int when saved and read back as ushort, so values above 65535
+            // cannot round-trip.
+            conf.SetProperty("Serial|IP|port",                          ( int )ipSettings.port);
+
+            conf.SetProperty ( "Serial|COM|port", comSettings.comPort );
+            conf.SetProperty ( "Serial|COM|baud", comSettings.baud );
+
+            conf.SetProperty( "Serial|COM|Protocol|dataBits",   ( Enum )comSettings.protocolSettings.m_dataBits );
+            conf.SetProperty( "Serial|COM|Protocol|stopBits",   ( Enum )comSettings.protocolSettings.m_stopBits );
+            conf.SetProperty( "Serial|COM|Protocol|parity", ( Enum )comSettings.protocolSettings.m_parity );
+
+            conf.SetProperty ( "Serial|COM|Protocol|handshake", ( Enum )comSettings.protocolSettings.m_handshake );
+        }
+    }
+}
