@@ -84,13 +84,13 @@ namespace SerialCompanion
 
         public void LoadSettings()
         {
-            m_confFile.GetProperty<string>( "Transformer|id", ref m_transformer );
+            m_confFile.GetProperty( "Transformer|id", ref m_transformer );
 
             m_confFile.GetProperty<SerialSettings.ClientMode>( "Serial|mode", ref m_settings.clientMode );
 
-            m_confFile.GetProperty<ushort>( "Serial|IP|port", ref m_settings.ipSettings.port );
+            m_confFile.GetProperty( "Serial|IP|port", ref m_settings.ipSettings.port );
 
-            m_confFile.GetProperty<int>( "Serial|COM|baud", ref m_settings.comSettings.baud );
+            m_confFile.GetProperty( "Serial|COM|baud", ref m_settings.comSettings.baud );
 
             m_confFile.GetProperty<SerialProtocolSettings.DataSize>( "Serial|COM|Protocol|dataBits", ref m_settings.comSettings.protocolSettings.m_dataBits );
             m_confFile.GetProperty<StopBits>( "Serial|COM|Protocol|stopBits", ref m_settings.comSettings.protocolSettings.m_stopBits );

@@ -35,11 +35,11 @@ namespace SerialCompanion
             // leaves the current or default value unchanged.
             conf.GetProperty<ClientMode>("Serial|mode",                          ref clientMode);
 
-            conf.GetProperty<string>( "Serial|IP|address", ref ipSettings.ipAddress);
-            conf.GetProperty<ushort>( "Serial|IP|port", ref ipSettings.port);
+            conf.GetProperty( "Serial|IP|address", ref ipSettings.ipAddress);
+            conf.GetProperty( "Serial|IP|port", ref ipSettings.port);
 
-            conf.GetProperty<string>( "Serial|COM|port", ref comSettings.comPort);
-            conf.GetProperty<int>( "Serial|COM|baud", ref comSettings.baud);
+            conf.GetProperty( "Serial|COM|port", ref comSettings.comPort);
+            conf.GetProperty( "Serial|COM|baud", ref comSettings.baud);
 
             conf.GetProperty<SerialProtocolSettings.DataSize>( "Serial|COM|Protocol|dataBits", ref comSettings.protocolSettings.m_dataBits);
             conf.GetProperty<StopBits>( "Serial|COM|Protocol|stopBits", ref comSettings.protocolSettings.m_stopBits);
