@@ -8,10 +8,10 @@ namespace ComBrigePackets
     {
 
         /// <summary>
-        /// Static, so every instance shares this scratch buffer; feeding two packets at once on
-        /// different threads would mix their bytes.
+        /// Scratch buffer of this packet alone, so packets fed at once on different threads do not
+        /// mix their bytes.
         /// </summary>
-        static byte[] incomingBuffer = new byte[1024];
+        byte[] incomingBuffer = new byte[1024];
         private PacketHeader m_header;
         private MemoryStream m_msData;
         private int m_numReceived;

@@ -179,6 +179,12 @@ namespace SerialCompanion
                     case ComBrigePackets.PacketID.DETACH_COM:
                         DetachCOM(client);
                         break;
+                    case ComBrigePackets.PacketID.TX_DATA:
+                        if (m_serialPort.IsOpen)
+                        {
+                            m_serialPort.Write(reader.ReadBytes(header.dataLength), 0, header.dataLength);
+                        }
+                        break;
 
 
                 }
