@@ -170,6 +170,7 @@ namespace SerialCompanion
         {
             var preset = new Preset( newName );
             preset.ApplySettings( m_settings );
+            preset.SetTransformer( m_transformer );
             preset.Save();
             return preset;
         }

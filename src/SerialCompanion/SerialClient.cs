@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 
 using ComBrigePackets;
@@ -63,9 +64,10 @@ namespace SerialCompanion
             exchReader = new BinaryReader( msExchange );
 
             m_client = new TcpClient();
-            // Waits at most one second for the connection; on timeout the stream stays null, so
-            // Available reports false.
-            if ( !m_client.ConnectAsync( remoteAddr.Address, remoteAddr.Port ).Wait( 1000 ) )
+            // Waits at most one second for the connection; on timeout or a refused connection the
+            // stream stays null, so Available reports false.
+            var connect = m_client.ConnectAsync( remoteAddr.Address, remoteAddr.Port );
+            if ( Task.WaitAny( new[] { connect }, 1000 ) == -1 || connect.IsFaulted )
             {
                 MessageBox.Show( "Unable to establish a connection" );
 
@@ -82,7 +84,8 @@ namespace SerialCompanion
             exchReader = new BinaryReader( msExchange );
 
             m_client = new TcpClient();
-            if ( !m_client.ConnectAsync( hostname, port ).Wait( 1000 ) )
+            var connect = m_client.ConnectAsync( hostname, port );
+            if ( Task.WaitAny( new[] { connect }, 1000 ) == -1 || connect.IsFaulted )
             {
                 MessageBox.Show( "Unable to establish a connection" );
 
