@@ -19,6 +19,8 @@ namespace SerialCompanion
             // Kept as a clone so every bold/italic change rebuilds from the same family and size
             // and only the style bits vary.
             this.templateFont = (Font) textBox.Font.Clone();
+            this.consoleForeColor = textBox.ForeColor;
+            this.consoleBackColor = textBox.BackColor;
             SetupConsole();
         }
 
@@ -45,6 +47,13 @@ namespace SerialCompanion
         private Point scrollPos;
         private Font templateFont;
         private Font consoleFont;
+        private Color consoleForeColor;
+        private Color consoleBackColor;
+
+        // The style of the text that the last write added; see InternalWriteConsole.
+        private Color lastForeColor;
+        private Color lastBackColor;
+        private Font lastFont;
 
         private ConsoleColorProfile consoleColorProfile = new ConsoleColorProfile();
 
@@ -90,7 +99,6 @@ namespace SerialCompanion
             {
                 consoleFont = new Font(templateFont, consoleFont.Style & ~FontStyle.Bold);
             }
-            m_textBox.SelectionFont = consoleFont;
         }
 
         private void SetItalic(bool bItalic)
@@ -103,7 +111,6 @@ namespace SerialCompanion
             {
                 consoleFont = new Font(templateFont, consoleFont.Style & ~FontStyle.Italic);
             }
-            m_textBox.SelectionFont = consoleFont;
         }
 
         private void SetColor(int code)
@@ -122,11 +129,11 @@ namespace SerialCompanion
             }
             else if (bFGColor)
             {
-                m_textBox.SelectionColor = consoleColorProfile.FromCode(code);
+                consoleForeColor = consoleColorProfile.FromCode(code);
             }
             else if (bBGColor)
             {
-                m_textBox.SelectionBackColor = consoleColorProfile.FromCode(code);
+                consoleBackColor = consoleColorProfile.FromCode(code);
             }
         }
 
@@ -347,6 +354,14 @@ namespace SerialCompanion
             return GetCharsPerLine() - m_textBox.Lines[m_textBox.Lines.Length - 1].Length;
         }
 
+        private void SetStyle(int start, int length, Color foreColor, Color backColor, Font font)
+        {
+            m_textBox.Select(start, length);
+            m_textBox.SelectionColor = foreColor;
+            m_textBox.SelectionBackColor = backColor;
+            m_textBox.SelectionFont = font;
+        }
+
         private void InternalWriteConsole(string message)
         {
             if (message.Length == 0)
@@ -389,8 +404,7 @@ namespace SerialCompanion
             this.m_textBox.SuspendLayout();
 
             // The break search starts at -1 so that after linesBufferSize steps removeUpTo sits on
-            // that many breaks. If there are fewer breaks, IndexOf gives -1, the search restarts,
-            // and the cut point comes out wrong.
+            // that many breaks. If there are fewer breaks, the search stops at the last one.
             if (addedLines + traversed.Count > this.linesBufferSize)
             {
                 int removeUpTo = -1;
@@ -398,7 +412,12 @@ namespace SerialCompanion
 
                 for (int i = 0; i < this.linesBufferSize; ++i)
                 {
-                    removeUpTo = txt.IndexOf('\n', removeUpTo + 1);
+                    int nextBreak = txt.IndexOf('\n', removeUpTo + 1);
+                    if (nextBreak == -1)
+                    {
+                        break;
+                    }
+                    removeUpTo = nextBreak;
                 }
                 ++removeUpTo;
 
@@ -406,11 +425,26 @@ namespace SerialCompanion
                 m_textBox.SelectedText = "";
             }
 
+            int start = m_textBox.Text.Length;
+            m_textBox.Select(start, 0);
+
+            // Text goes in through the selection at the end. There is no newline before it, so it
+            // joins the current last line.
+            m_textBox.SelectedText = string.Join("\n", traversed.ToArray());
+
+            // The style is set on the text once it is in: Mono does not give text the style of the
+            // empty selection it goes into, and after a one-character run it may also move that
+            // character into the run before, so the last character gets its style back too.
+            if (start > 0)
+            {
+                SetStyle(start - 1, 1, lastForeColor, lastBackColor, lastFont);
+            }
+            SetStyle(start, m_textBox.Text.Length - start, consoleForeColor, consoleBackColor, consoleFont);
             m_textBox.Select(m_textBox.Text.Length, 0);
 
-            // Text goes in through the selection so it takes the colour and font that were last
-            // set there. There is no newline before it, so it joins the current last line.
-            m_textBox.SelectedText = string.Join("\n", traversed.ToArray());
+            lastForeColor = consoleForeColor;
+            lastBackColor = consoleBackColor;
+            lastFont = consoleFont;
 
             this.m_textBox.Resume();
             this.m_textBox.ResumeLayout();
@@ -419,12 +453,21 @@ namespace SerialCompanion
         /// <summary>
         /// Writes text up to each ESC, then feeds the characters after that ESC one at a time until
         /// a sequence is handled. An unfinished sequence at the end of a chunk is kept in
-        /// consoleSequence. The next chunk does not continue it; it adds to it at its own next ESC.
+        /// consoleSequence, and consoleEscape stays set, so the next chunk first finishes it.
         /// </summary>
         public void WriteConsole(string message)
         {
             int prevPos = 0; 
             int curPos = 0;
+
+            while (this.consoleEscape && curPos < message.Length)
+            {
+                this.consoleSequence += message[curPos];
+                ProcessEscapeSequence();
+
+                ++curPos;
+            }
+            prevPos = curPos;
 
             while (curPos <= message.Length)
             {
@@ -443,9 +486,14 @@ namespace SerialCompanion
                     InternalWriteConsole(message.Substring(prevPos, curPos - prevPos));
                 }
 
-                // Steps past the ESC. If the ESC was the last character, the loop stops with
-                // nothing buffered.
+                // Steps past the ESC. If the ESC was the last character, the loop stops with the
+                // sequence left open for the next chunk.
                 ++curPos;
+
+                if (didx != -1)
+                {
+                    this.consoleEscape = true;
+                }
 
                 if (curPos >= message.Length)
                 {
@@ -453,7 +501,6 @@ namespace SerialCompanion
                 }
 
                 prevPos = curPos;
-                this.consoleEscape = true;
 
                 do
                 {
