@@ -169,7 +169,15 @@ namespace SerialCompanion
                         // packet sent back.
                         SerialCOMSettings comSettings = new SerialCOMSettings();
                         comSettings.Deserialize(reader);
-                        Configure(comSettings);
+                        try
+                        {
+                            Configure(comSettings);
+                        }
+                        catch (ArgumentException)
+                        {
+                            // A setting the port refuses, such as an empty port name, is not
+                            // applied; ATTACH_COM then answers whether the port opens.
+                        }
                         break;
                     case ComBrigePackets.PacketID.ATTACH_COM:
                         {

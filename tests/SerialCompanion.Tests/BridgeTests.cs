@@ -103,8 +103,11 @@ namespace SerialCompanion.Tests
             Assert.Equal( PacketID.DETACH_COM_RESPONSE, detached.Header.packetID );
             Assert.Equal( 1, detached.GetReader().ReadByte() );
 
-            // A port that cannot open answers 0.
+            // A port that cannot open answers 0, and so does an empty port name.
             Configure( client, m_port + ".missing" );
+            Send( client, PacketID.ATTACH_COM );
+            Assert.Equal( 0, Receive( bridge, stream ).GetReader().ReadByte() );
+            Configure( client, "" );
             Send( client, PacketID.ATTACH_COM );
             Assert.Equal( 0, Receive( bridge, stream ).GetReader().ReadByte() );
 
