@@ -297,7 +297,9 @@ namespace SerialCompanion
             int firstLine = m_textBox.GetPositionFromCharIndex(0).Y;
             int lastLine = m_textBox.GetPositionFromCharIndex(m_textBox.TextLength).Y;
             int secondLineIndex = m_textBox.GetFirstCharIndexFromLine(1);
-            int secondLine = m_textBox.GetPositionFromCharIndex(secondLineIndex).Y;
+            // Without a second line the index is -1, for which Windows gives Point.Empty and Mono
+            // throws.
+            int secondLine = secondLineIndex < 0 ? 0 : m_textBox.GetPositionFromCharIndex(secondLineIndex).Y;
             int overall = Math.Abs(firstLine - lastLine);
             int windowsize = m_textBox.ClientSize.Height;
             

@@ -78,6 +78,17 @@ namespace SerialCompanion.Tests
         }
 
         [Fact]
+        public void StickingToTheBottomWorksBeforeASecondLineArrives()
+        {
+            m_console.CanStick = true;
+            var scrollBar = new VScrollBar { Maximum = 0 };
+            m_console.OnScroll( scrollBar, new ScrollEventArgs( ScrollEventType.SmallIncrement, 0 ) );
+
+            m_console.WriteConsole( "one line" );
+            m_console.OnScroll( scrollBar, new ScrollEventArgs( ScrollEventType.SmallIncrement, 0 ) );
+        }
+
+        [Fact]
         public void OldLinesAreTrimmedUpToTheLastBreak()
         {
             m_console.WriteConsole( string.Join( "\n", Enumerable.Range( 0, 100 ).Select( i => "old" + i ) ) );
