@@ -225,7 +225,11 @@ namespace SerialCompanion.Forms
                 m_scrollBar.Maximum = Math.Max( 0, m_console.GetPositionFromCharIndex( m_console.TextLength ).Y - m_console.GetPositionFromCharIndex( 0 ).Y );
             }
 
-            if ( m_client.GetAttachmentState() == SerialClient.AttachmentState.DETACHED ) m_client = null;
+            if ( m_client.GetAttachmentState() == SerialClient.AttachmentState.DETACHED )
+            {
+                m_client.Stop();
+                m_client = null;
+            }
 
             ShowConnection();
         }
