@@ -58,7 +58,13 @@ namespace SerialCompanion.Tests
             Assert.Contains( "eula=\"True\"", saved );
             Assert.Contains( "earlyAccess=\"True\"", saved );
 
-            Assert.Equal( new[] { "MainWindow" }, RunMain( form => form.Close() ) );
+            // What the window sets is saved at exit.
+            Assert.Equal( new[] { "MainWindow" }, RunMain( form =>
+            {
+                TestEnvironment.Find<ComboBox>( form, "m_baudComboBox" ).SelectedItem = 2400;
+                form.Close();
+            } ) );
+            Assert.Contains( "baud=\"2400\"", File.ReadAllText( SettingsFile ) );
         }
 
         [Fact]
