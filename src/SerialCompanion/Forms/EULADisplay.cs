@@ -20,7 +20,6 @@ namespace SerialCompanion.Forms
             {
                 m_requiresAccept        = value;
                 m_declineButton.Visible = value;
-                m_acceptButton.Text     = value ? "Accept" : "Close";
             }
         }
 

@@ -91,15 +91,15 @@ namespace SerialCompanion.Forms
 
             var settings = Program.sSerialSettings;
 
-            settings.clientMode                            = ( SerialSettings.ClientMode )m_modeComboBox.SelectedItem;
-            settings.comSettings.comPort                   = m_portComboBox.Text;
-            settings.comSettings.baud                      = ( int )m_baudComboBox.SelectedItem;
+            settings.clientMode                               = ( SerialSettings.ClientMode )m_modeComboBox.SelectedItem;
+            settings.comSettings.comPort                      = m_portComboBox.Text;
+            settings.comSettings.baud                         = ( int )m_baudComboBox.SelectedItem;
             settings.comSettings.protocolSettings.m_dataBits  = ( SerialProtocolSettings.DataSize )m_dataBitsComboBox.SelectedItem;
             settings.comSettings.protocolSettings.m_stopBits  = ( StopBits )m_stopBitsComboBox.SelectedItem;
             settings.comSettings.protocolSettings.m_parity    = ( Parity )m_parityComboBox.SelectedItem;
             settings.comSettings.protocolSettings.m_handshake = ( Handshake )m_handshakeComboBox.SelectedItem;
-            settings.ipSettings.ipAddress                  = m_addressTextBox.Text;
-            settings.ipSettings.port                       = ( ushort )m_ipPortUpDown.Value;
+            settings.ipSettings.ipAddress                     = m_addressTextBox.Text;
+            settings.ipSettings.port                          = ( ushort )m_ipPortUpDown.Value;
 
             m_framingLabel.Text = settings.comSettings.protocolSettings.ToString();
         }
