@@ -179,9 +179,7 @@ namespace SerialCompanion
         {
             var presets = new List<Preset>();
 
-            if ( !Directory.Exists( baseDir ) ) return presets;
-
-            foreach ( var fpath in Directory.EnumerateFiles( baseDir, "*.xml" ) )
+            foreach ( var fpath in Directory.Exists( baseDir ) ? Directory.EnumerateFiles( baseDir, "*.xml" ) : Enumerable.Empty<string>() )
             {
                 var xmlFile = new XmlDocument();
                 xmlFile.XmlResolver = null;

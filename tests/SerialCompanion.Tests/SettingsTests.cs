@@ -96,6 +96,25 @@ namespace SerialCompanion.Tests
         }
 
         [Fact]
+        public void ScanListsTheUsersPresetsWhenTheWorkingFolderHasNone()
+        {
+            var labSettings = new SerialSettings();
+            labSettings.comSettings.baud = 57600;
+            var lab = new Preset( "Lab" );
+            lab.ApplySettings( labSettings );
+            lab.Save();
+            Directory.CreateDirectory( Program.AppDataDir );
+            Directory.Move( "Presets", Path.Combine( Program.AppDataDir, "Presets" ) );
+
+            var found = Assert.Single( Preset.Scan() );
+            Assert.Equal( "Lab", found.ToString() );
+            Assert.True( found.IsUserFile );
+            var read = new SerialSettings();
+            found.GrabSettings( read );
+            Assert.Equal( 57600, read.comSettings.baud );
+        }
+
+        [Fact]
         public void COMSettingsReadBackWhatTheyWrite()
         {
             var settings = new SerialCOMSettings { comPort = "/dev/ttyUSB0", baud = 2400 };
