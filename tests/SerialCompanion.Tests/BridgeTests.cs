@@ -119,6 +119,9 @@ namespace SerialCompanion.Tests
         {
             Program.sSerialSettings.clientMode          = SerialSettings.ClientMode.COM;
             Program.sSerialSettings.comSettings.comPort = m_port;
+            // A pseudo-terminal keeps no parity or character size; the pair takes them all the same.
+            Program.sSerialSettings.comSettings.protocolSettings.m_parity   = System.IO.Ports.Parity.Even;
+            Program.sSerialSettings.comSettings.protocolSettings.m_dataBits = SerialProtocolSettings.DataSize.Seven;
 
             var bridge = new COMBridge();
             var client = new SerialClient( new IPEndPoint( IPAddress.Loopback, bridge.Start() ) );
@@ -140,6 +143,12 @@ namespace SerialCompanion.Tests
 
             client.DetachCOM();
             Assert.True( TestEnvironment.PumpUntil( () => { pump(); return client.GetAttachmentState() == SerialClient.AttachmentState.DETACHED; } ) );
+
+            // The port opens again after it was closed.
+            client.AttachCOM();
+            Assert.True( TestEnvironment.PumpUntil( () => { pump(); return client.GetAttachmentState() == SerialClient.AttachmentState.ATTACHED; } ) );
+            client.OnKeyPress( new KeyPressEventArgs( 'j' ) );
+            Assert.Equal( "j", ReadDevice( 1, pump ) );
 
             client.Stop();
             bridge.Stop();
