@@ -21,10 +21,10 @@ namespace SerialCompanion
         List<TcpClient> m_clientsDeletionList = new List<TcpClient>();
         bool m_bRunning;
         /// <summary>
-        /// One pending packet shared by all clients; bytes fed from one client stay in it until a
+        /// One pending packet per client; bytes fed from a client stay in its own packet until that
         /// packet completes.
         /// </summary>
-        ComBrigePackets.IncomingPacket incomingPacket = new ComBrigePackets.IncomingPacket();
+        Dictionary<TcpClient, ComBrigePackets.IncomingPacket> incomingPackets = new Dictionary<TcpClient, ComBrigePackets.IncomingPacket>();
         byte[] incomingBuffer = new byte[1024];
         byte[] serialBuffer = new byte[1024];
         SerialPort m_serialPort;
@@ -49,11 +49,14 @@ namespace SerialCompanion
         void AddClient(TcpClient client)
         {
             m_clients.Add(client);
+            incomingPackets[client] = new ComBrigePackets.IncomingPacket();
         }
 
         void DropClient(TcpClient client)
         {
             m_clients.Remove(client);
+            incomingPackets.Remove(client);
+            client.Close();
         }
 
         void CheckPendingClients()
@@ -153,6 +156,7 @@ namespace SerialCompanion
         void ProcessClientRequest(TcpClient client)
         {
             NetworkStream networkStream = client.GetStream();
+            ComBrigePackets.IncomingPacket incomingPacket = incomingPackets[client];
             // try to accumulate as much data as possible in the incoming buffer.
             // if at least one packet is ready, process it before reseting the IncomingPacket;
             incomingPacket.Feed(networkStream);
@@ -168,15 +172,16 @@ namespace SerialCompanion
                         // Settings are applied to the port object right away, with no response
                         // packet sent back.
                         SerialCOMSettings comSettings = new SerialCOMSettings();
-                        comSettings.Deserialize(reader);
                         try
                         {
+                            comSettings.Deserialize(reader);
                             Configure(comSettings);
                         }
-                        catch (ArgumentException)
+                        catch (Exception)
                         {
-                            // A setting the port refuses, such as an empty port name, is not
-                            // applied; ATTACH_COM then answers whether the port opens.
+                            // A setting the port refuses, such as an empty port name, a payload too
+                            // short to read, or a port that is already open, is not applied;
+                            // ATTACH_COM then answers whether the port opens.
                         }
                         break;
                     case ComBrigePackets.PacketID.ATTACH_COM:
@@ -198,7 +203,7 @@ namespace SerialCompanion
                 }
 
                 // reset the incoming packet.
-                incomingPacket = new ComBrigePackets.IncomingPacket();
+                incomingPackets[client] = new ComBrigePackets.IncomingPacket();
             }
 
         }
@@ -215,7 +220,12 @@ namespace SerialCompanion
                 }
                 catch(System.Net.Sockets.SocketException e)
                 {
-                    // Only socket errors drop a client; other exceptions propagate out of Update.
+                    MarkClientDeletion(client);
+                }
+                catch(System.IO.IOException e)
+                {
+                    // A read on a connection that was reset or aborted fails this way, not with a
+                    // socket error.
                     MarkClientDeletion(client);
                 }
             }
@@ -298,9 +308,8 @@ namespace SerialCompanion
             if (!m_bRunning)
                 Start();
 
-            // Never returns; Stop only makes later Update calls return at once while this loop
-            // keeps spinning.
-            while (true)
+            // Loops until Stop.
+            while (m_bRunning)
             {
                 Update();
                 Thread.Sleep(1);

@@ -75,15 +75,26 @@ namespace SerialCompanion.Tests
         public void BridgeAttachesRelaysAndDetachesThePort()
         {
             var bridge = new COMBridge();
+            var port   = bridge.Start();
             var client = new TcpClient();
-            client.Connect( IPAddress.Loopback, bridge.Start() );
+            client.Connect( IPAddress.Loopback, port );
             var stream = client.GetStream();
+
+            // Another client's unfinished packet stays apart from this client's packets.
+            var other = new TcpClient();
+            other.Connect( IPAddress.Loopback, port );
+            other.GetStream().Write( new byte[] { 0xCD }, 0, 1 );
+            TestEnvironment.PumpUntil( () => { bridge.Update(); return false; }, 200 );
 
             Configure( client, m_port );
             Send( client, PacketID.ATTACH_COM );
             var attached = Receive( bridge, stream );
             Assert.Equal( PacketID.ATTACH_COM_RESPONSE, attached.Header.packetID );
             Assert.Equal( 1, attached.GetReader().ReadByte() );
+
+            // While the port is open, a new configuration is not applied, nor is one too short to read.
+            Configure( client, m_port + ".missing" );
+            Send( client, PacketID.CONFIGURE, w => w.Write( ( byte )1 ) );
 
             WriteDevice( "hi\r\n" );
             var received = "";
