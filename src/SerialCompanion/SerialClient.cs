@@ -144,6 +144,9 @@ namespace SerialCompanion
 
         public void Update()
         {
+            // With no stream, after a failed connect or after Stop, there is nothing to read or send.
+            if ( !Available ) return;
+
             if ( m_attachmentState == AttachmentState.ATTACHING )
             {
                 // An attach with no response within five seconds closes the stream and drops to
@@ -191,13 +194,13 @@ namespace SerialCompanion
                     int count;
                     if ( m_stream != null && m_stream.DataAvailable )
                     {
-                        // Reads in 1024-byte chunks until nothing is pending; read errors are
-                        // swallowed so the update loop keeps running.
+                        // Reads in 1024-byte chunks until nothing is pending; a read error, such as a
+                        // reset connection, stops the client, which leaves it DETACHED.
                         while ( m_stream.DataAvailable && ( count = m_stream.Read( incomingBuffer, 0, incomingBuffer.Length ) ) != 0 )
                             exchWriter.Write( incomingBuffer, 0, count );
                     }
                 }
-                catch ( Exception ) { }
+                catch ( Exception ) { Stop(); return; }
 
                 if ( outgoingData.Count > 0 )
                 {
@@ -207,7 +210,12 @@ namespace SerialCompanion
                     var index = outgoingData.FindIndex( b => b == '\n' );
                     if ( index == -1 ) return;
 
-                    m_stream.Write( outgoingData.ToArray(), 0, index + 1 );
+                    // A write error, such as a reset connection, stops the client too.
+                    try
+                    {
+                        m_stream.Write( outgoingData.ToArray(), 0, index + 1 );
+                    }
+                    catch ( IOException ) { Stop(); return; }
                     outgoingData.RemoveRange( 0, index + 1 );
                 }
             }
@@ -260,7 +268,8 @@ namespace SerialCompanion
         {
             m_attachmentState = AttachmentState.DETACHED;
 
-            m_stream.Close();
+            m_stream?.Close();
+            m_stream = null;
         }
 
         public void OnKeyPress( KeyPressEventArgs e )

@@ -162,6 +162,7 @@ namespace SerialCompanion.Tests
             Assert.Equal( "j", ReadDevice( 1, pump ) );
 
             client.Stop();
+            client.Update();
             bridge.Stop();
         }
     }

@@ -58,6 +58,14 @@ namespace SerialCompanion.Tests
                 connect.PerformClick();
                 Assert.Equal( "Connect", connect.Text );
                 Assert.True( TestEnvironment.Find<Panel>( window, "m_settingsPanel" ).Enabled );
+
+                // A connection that the peer resets ends detached when the next line goes out.
+                connect.PerformClick();
+                peer = listener.AcceptTcpClient();
+                peer.Client.LingerState = new LingerOption( true, 0 );
+                peer.Close();
+                Type( console, "\r" );
+                Assert.True( TestEnvironment.PumpUntil( () => connect.Text == "Connect" ) );
             }
             listener.Stop();
         }
@@ -132,6 +140,12 @@ namespace SerialCompanion.Tests
             Assert.Equal( 1, messages );
             Assert.False( client.Available );
             Assert.Equal( SerialClient.AttachmentState.DETACHED, client.GetAttachmentState() );
+
+            // Without a connection nothing is read or sent, in either mode.
+            client.OnKeyPress( new KeyPressEventArgs( '\r' ) );
+            client.Update();
+            Program.sSerialSettings.clientMode = SerialSettings.ClientMode.COM;
+            client.Update();
         }
     }
 }
