@@ -54,7 +54,7 @@ namespace SerialCompanion
                 case 96: case 106: return BrightCyan;
                 case 97: case 107: return BrightWhite;
 
-                default: throw new ArgumentOutOfRangeException("Unknown color code.");
+                default: throw new ArgumentOutOfRangeException(nameof(code), "Unknown color code.");
             }
         }
 

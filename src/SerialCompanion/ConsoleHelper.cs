@@ -27,8 +27,9 @@ namespace SerialCompanion
         private RichTextBox m_textBox;
 
         /// <summary>
-        /// Collects the characters after ESC until a handler accepts them. It is emptied only once
-        /// a sequence is handled or reaches 20 characters.
+        /// Collects the characters after ESC until a handler accepts them. It is emptied once a
+        /// sequence is handled, ends at a final character that no handler takes, or reaches 20
+        /// characters.
         /// </summary>
         private string consoleSequence = "";
         private bool consoleEscape = false;
@@ -78,6 +79,7 @@ namespace SerialCompanion
             Graphics g = m_textBox.CreateGraphics();
             // Width of one glyph, which GetCharsPerLine scales to find the wrap width.
             this.letterSize = g.MeasureString("{", consoleFont);
+            g.Dispose();
 
             // Wrapping is done by InternalWriteConsole, so the control must not wrap again.
             this.m_textBox.WordWrap = false;
@@ -125,7 +127,7 @@ namespace SerialCompanion
 
             if (bFGColor == bBGColor)
             {
-                throw new ArgumentOutOfRangeException("Color code out of range.");
+                throw new ArgumentOutOfRangeException(nameof(code), "Color code out of range.");
             }
             else if (bFGColor)
             {
@@ -139,16 +141,15 @@ namespace SerialCompanion
 
         private bool ProcessEscapeSeq_Graphics()
         {
-            // Only CSI sequences ending in 'm' count. Anything else stays unhandled and keeps
-            // gathering characters.
+            // Only CSI sequences ending in 'm' count. Anything else is left unhandled here.
             if (!consoleSequence.StartsWith("[")) { return false; }
             if (!consoleSequence.EndsWith("m")) { return false; }
 
-            // Empty fields count as 0, so "[m" and "[;31m" start with code 0. A non-numeric field
-            // makes int.Parse throw.
+            // Empty fields count as 0, so "[m" and "[;31m" start with code 0. A non-numeric field,
+            // such as "38:5:1", counts as -1, which no case takes.
             int[] codes = Array.ConvertAll(
                 consoleSequence.Substring(1, consoleSequence.Length - 2).Split(';'),
-                s => s.Length == 0 ? 0 : int.Parse(s));
+                s => s.Length == 0 ? 0 : (int.TryParse(s, out int n) ? n : -1));
 
             int code = codes[0];
 
@@ -177,14 +178,20 @@ namespace SerialCompanion
                     SetColor(40); //Black
                     return true;
 
-                // With bold, the codes after it must all be colour codes. Anything else, such as
-                // 0, makes SetColor throw.
+                // With bold, the codes after it are applied as colours. Anything else, such as 4 or
+                // 0, is skipped.
                 case 1:
                     SetBold(true);
 
                     for (int i = 1; i < codes.Length; ++i)
                     {
-                        SetColor(codes[i]);
+                        try
+                        {
+                            SetColor(codes[i]);
+                        }
+                        catch (ArgumentOutOfRangeException)
+                        {
+                        }
                     }
 
                     return true;
@@ -194,11 +201,18 @@ namespace SerialCompanion
                     return true;
 
                 // Code 2 moves each following code below 90 into the bright range, e.g. "[2;31m"
-                // applies 91, bright red. Bold is not changed.
+                // applies 91, bright red. Bold is not changed, and a code that gives no colour is
+                // skipped.
                 case 2:
                     for (int i = 1; i < codes.Length; ++i)
                     {
-                        SetColor(codes[i] < 90 ? codes[i] + 60 : codes[i]);
+                        try
+                        {
+                            SetColor(codes[i] < 90 ? codes[i] + 60 : codes[i]);
+                        }
+                        catch (ArgumentOutOfRangeException)
+                        {
+                        }
                     }
 
                     return true;
@@ -228,7 +242,14 @@ namespace SerialCompanion
             if (ProcessEscapeSeq_CursorControls()) { return true; }
             if (ProcessEscapeSeq_Graphics()) { return true; }
 
-            return false;
+            // A sequence that no handler takes ends at its final character, which is dropped with
+            // it: after "[" the first of '@' to '~', as in "[2J", otherwise the first of '0' to '~'.
+            char last = this.consoleSequence[this.consoleSequence.Length - 1];
+            if (this.consoleSequence.StartsWith("["))
+            {
+                return this.consoleSequence.Length > 1 && last >= '@' && last <= '~';
+            }
+            return last >= '0' && last <= '~';
         }
 
         private void ProcessEscapeSequence()
@@ -263,8 +284,8 @@ namespace SerialCompanion
 
         /// <summary>
         /// Finds the line height as the Y gap to the first character of the next line, then divides
-        /// the span to the last character by it. For example, a 13 px gap and a 390 px span give
-        /// 30.
+        /// the span to the last character by it and adds the first line. For example, a 13 px gap
+        /// and a 390 px span give 31.
         /// </summary>
         public int GetLineCount()
         {
@@ -278,7 +299,7 @@ namespace SerialCompanion
             if (positionsOverhead == 0)
                 return 1;
             return (m_textBox.GetPositionFromCharIndex(m_textBox.Text.Length - 1).Y - positions0) / 
-                (positionsOverhead);
+                (positionsOverhead) + 1;
         }
 
         public Point GetScrollPosition()
@@ -290,7 +311,8 @@ namespace SerialCompanion
 
         /// <summary>
         /// Scroll offset that puts the last line at the bottom of the view: text height minus
-        /// client height plus the Y of line 1, which stands for one line height.
+        /// client height plus one line height, the Y of line 1 less the Y of line 0 (both are
+        /// measured from the top of the view, so they are negative once it scrolls).
         /// </summary>
         private int DetermineVMax()
         {
@@ -303,7 +325,7 @@ namespace SerialCompanion
             int overall = Math.Abs(firstLine - lastLine);
             int windowsize = m_textBox.ClientSize.Height;
             
-            return overall - windowsize + secondLine;
+            return overall - windowsize + secondLine - firstLine;
         }
 
         public void OnScroll(object sender, ScrollEventArgs e)
@@ -342,8 +364,9 @@ namespace SerialCompanion
         private int GetCharsPerLine()
         {
             // Assumes an average glyph is about 0.6 of the width of "{". The result is rounded
-            // down to a multiple of 4; e.g. width 500 / 5 = 100, which stays 100.
-            return (m_textBox.ClientSize.Width / ((int)Math.Ceiling(letterSize.Width * 0.6))) & ~3;
+            // down to a multiple of 4, and is at least 4 so that a console narrower than that,
+            // e.g. minimized, still cuts its lines; e.g. width 500 / 5 = 100, which stays 100.
+            return Math.Max(4, (m_textBox.ClientSize.Width / ((int)Math.Ceiling(letterSize.Width * 0.6))) & ~3);
         }
 
         private int GetSizeLeftInLastLine()

@@ -68,6 +68,16 @@ namespace SerialCompanion.Tests
         }
 
         [Fact]
+        public void EscapesThatGiveNoColourLeaveTheTextAroundThem()
+        {
+            // An erase ends at its final letter; a field that is no number, and a code after bold
+            // or 2 that gives no colour, are skipped.
+            m_console.WriteConsole( "a\x1b[2Jb\x1b[Kc mum\x1b[38:5:1md\x1b[2;4me\x1b[1;4mBo" );
+            Assert.Equal( "abc mumdeBo", m_textBox.Text );
+            Assert.Equal( FontStyle.Bold, StyleAt( 9 ) );
+        }
+
+        [Fact]
         public void LongLinesWrapAtTheConsoleWidth()
         {
             m_console.WriteConsole( new string( 'x', 1000 ) );
@@ -75,6 +85,11 @@ namespace SerialCompanion.Tests
             Assert.True( lines.Length > 1 );
             Assert.All( lines.Take( lines.Length - 1 ), line => Assert.Equal( lines[ 0 ].Length, line.Length ) );
             Assert.Equal( 1000, lines.Sum( line => line.Length ) );
+
+            // A console narrower than four glyphs, as when minimized, still cuts lines of four.
+            var narrow = new RichTextBox { Size = new Size( 10, 100 ) };
+            new ConsoleHelper( narrow ).WriteConsole( "abcdefgh" );
+            Assert.Equal( new[] { "abcd", "efgh" }, narrow.Lines );
         }
 
         [Fact]
