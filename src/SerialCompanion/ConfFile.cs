@@ -77,9 +77,9 @@ namespace SerialCompanion
             if (!m_dirty)
                 return;
 
-            // make sure the folder exists
+            // make sure the folder exists; a bare file name has none and goes to the working folder
             string path = System.IO.Path.GetDirectoryName(m_filePath);
-            if (!Directory.Exists(path))
+            if (path != "" && !Directory.Exists(path))
             {
                 Directory.CreateDirectory(path);
             }

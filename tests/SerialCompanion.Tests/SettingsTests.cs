@@ -59,6 +59,10 @@ namespace SerialCompanion.Tests
             conf.SetProperty( "A|b", "2" );
             conf.Save();
             Assert.True( File.Exists( path ) );
+
+            // A bare file name is saved in the working folder.
+            new ConfFile( "Root", "bare.xml" ).Save();
+            Assert.True( File.Exists( "bare.xml" ) );
         }
 
         [Fact]
