@@ -12,7 +12,7 @@ namespace ComBrigePackets
         /// Readers overwrite this with whatever byte arrives; the value read in is never checked
         /// against 0xCD.
         /// </summary>
-        public byte magic = (byte)0xCD;
+        public byte magic = 0xCD;
         public PacketID packetID;
         public ushort dataLength;
 

@@ -103,17 +103,17 @@ namespace SerialCompanion
         {
             m_confFile.SetProperty( "Transformer|id", m_transformer );
 
-            m_confFile.SetProperty( "Serial|mode", ( Enum )m_settings.clientMode );
+            m_confFile.SetProperty( "Serial|mode", m_settings.clientMode );
 
-            m_confFile.SetProperty( "Serial|IP|port", ( int )( m_settings.ipSettings.port ) );
+            m_confFile.SetProperty( "Serial|IP|port", m_settings.ipSettings.port );
 
             m_confFile.SetProperty( "Serial|COM|baud", m_settings.comSettings.baud );
 
-            m_confFile.SetProperty( "Serial|COM|Protocol|dataBits", ( Enum )m_settings.comSettings.protocolSettings.m_dataBits );
-            m_confFile.SetProperty( "Serial|COM|Protocol|stopBits", ( Enum )m_settings.comSettings.protocolSettings.m_stopBits );
-            m_confFile.SetProperty( "Serial|COM|Protocol|parity", ( Enum )m_settings.comSettings.protocolSettings.m_parity );
+            m_confFile.SetProperty( "Serial|COM|Protocol|dataBits", m_settings.comSettings.protocolSettings.m_dataBits );
+            m_confFile.SetProperty( "Serial|COM|Protocol|stopBits", m_settings.comSettings.protocolSettings.m_stopBits );
+            m_confFile.SetProperty( "Serial|COM|Protocol|parity", m_settings.comSettings.protocolSettings.m_parity );
 
-            m_confFile.SetProperty( "Serial|COM|Protocol|handshake", ( Enum )m_settings.comSettings.protocolSettings.m_handshake );
+            m_confFile.SetProperty( "Serial|COM|Protocol|handshake", m_settings.comSettings.protocolSettings.m_handshake );
         }
 
         private bool LoadSystem()

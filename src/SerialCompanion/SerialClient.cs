@@ -135,7 +135,7 @@ namespace SerialCompanion
                     {
                         // The payload length comes from the packet header, so exactly one packet's
                         // data is consumed.
-                        byte[] rxBuf = br.ReadBytes( (int)packetHeader.dataLength );
+                        byte[] rxBuf = br.ReadBytes( packetHeader.dataLength );
                         exchWriter.Write( rxBuf );
                         break;
                     }

@@ -50,23 +50,21 @@ namespace SerialCompanion
 
         public void WriteConf( ConfFile conf )
         {
-            // Enums are passed as Enum so the enum overload of SetProperty is chosen instead of an
-            // integer one.
-            conf.SetProperty("Serial|mode", ( Enum )clientMode);
+            conf.SetProperty("Serial|mode", clientMode);
 
             conf.SetProperty("Serial|IP|address",                         ipSettings.ipAddress);
             // The port is widened to int when saved and read back as ushort, so values above 65535
             // cannot round-trip.
-            conf.SetProperty("Serial|IP|port",                          ( int )ipSettings.port);
+            conf.SetProperty("Serial|IP|port",                          ipSettings.port);
 
             conf.SetProperty ( "Serial|COM|port", comSettings.comPort );
             conf.SetProperty ( "Serial|COM|baud", comSettings.baud );
 
-            conf.SetProperty( "Serial|COM|Protocol|dataBits",   ( Enum )comSettings.protocolSettings.m_dataBits );
-            conf.SetProperty( "Serial|COM|Protocol|stopBits",   ( Enum )comSettings.protocolSettings.m_stopBits );
-            conf.SetProperty( "Serial|COM|Protocol|parity", ( Enum )comSettings.protocolSettings.m_parity );
+            conf.SetProperty( "Serial|COM|Protocol|dataBits",   comSettings.protocolSettings.m_dataBits );
+            conf.SetProperty( "Serial|COM|Protocol|stopBits",   comSettings.protocolSettings.m_stopBits );
+            conf.SetProperty( "Serial|COM|Protocol|parity", comSettings.protocolSettings.m_parity );
 
-            conf.SetProperty ( "Serial|COM|Protocol|handshake", ( Enum )comSettings.protocolSettings.m_handshake );
+            conf.SetProperty ( "Serial|COM|Protocol|handshake", comSettings.protocolSettings.m_handshake );
         }
     }
 }
