@@ -291,7 +291,7 @@ namespace SerialCompanion
         {
             int positions0 = m_textBox.GetPositionFromCharIndex(0).Y;
             int firstpos = GetFirstLineSize();
-            if (GetFirstLineSize() == 0)
+            if (firstpos == 0)
             {
                 return 0;
             }
@@ -424,13 +424,13 @@ namespace SerialCompanion
                 }
             }
 
-            int addedLines = m_textBox.Lines.Length;
+            int existingLines = m_textBox.Lines.Length;
             this.m_textBox.Suspend();
             this.m_textBox.SuspendLayout();
 
             // The break search starts at -1 so that after linesBufferSize steps removeUpTo sits on
             // that many breaks. If there are fewer breaks, the search stops at the last one.
-            if (addedLines + traversed.Count > this.linesBufferSize)
+            if (existingLines + traversed.Count > this.linesBufferSize)
             {
                 int removeUpTo = -1;
                 string txt = m_textBox.Text;
